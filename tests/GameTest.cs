@@ -43,11 +43,30 @@ public abstract class GameTest : IDisposable
         Host.Boot();
     }
 
+    /// <summary>
+    /// Holds a finger under the lowest ball in play for that long, so the tank follows and fires
+    /// at it; returns when the round stops.
+    /// </summary>
+    protected static void PlayUnderBalls(float seconds)
+    {
+        for (int i = Mathf.RoundToInt(seconds * 60); i > 0 && Game.m_GameState == GameState.Gaming; i--)
+        {
+            EnemyItem lowest = null;
+            foreach (EnemyItem enemy in Game.m_EnemyControl.m_ListEnemy)
+            {
+                if (lowest == null || enemy.transform.position.y < lowest.transform.position.y)
+                {
+                    lowest = enemy;
+                }
+            }
+            EngineHost.Touch(new Vector2((lowest != null ? lowest.transform.position.x : 0) + Screen.width / 2, 300));
+            EngineHost.RunFrame(Host.FrameTime);
+        }
+    }
+
     protected static void Click(string name)
     {
-        GameObject target = Host.Find(name);
-        Assert.True(target != null, name + " is not on screen");
-        Assert.True(EngineHost.Click(target), name + " takes no click");
+        Assert.Null(Host.Click(name));
     }
 
     protected static string Label(string name)

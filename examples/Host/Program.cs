@@ -61,6 +61,22 @@ public static class Host
     }
 
     /// <summary>
+    /// Taps the topmost active object of that name, then runs one frame; returns what went wrong,
+    /// or null.
+    /// </summary>
+    public static string Click(string name)
+    {
+        GameObject target = Find(name);
+        if (target == null)
+        {
+            return "no active object named " + name;
+        }
+        string problem = EngineHost.Click(target) ? null : name + " takes no click";
+        EngineHost.RunFrame(FrameTime);
+        return problem;
+    }
+
+    /// <summary>
     /// Runs one command line; returns false on quit.
     /// </summary>
     public static bool Execute(string line, TextWriter output)
@@ -95,16 +111,11 @@ public static class Host
                 EngineHost.Release();
                 break;
             case "click":
-                GameObject target = Find(arg);
-                if (target == null)
+                string problem = Click(arg);
+                if (problem != null)
                 {
-                    output.WriteLine("no active object named " + arg);
+                    output.WriteLine(problem);
                 }
-                else if (!EngineHost.Click(target))
-                {
-                    output.WriteLine(arg + " takes no click");
-                }
-                EngineHost.RunFrame(FrameTime);
                 break;
             case "key":
                 if (Enum.TryParse(arg, out key))
