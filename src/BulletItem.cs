@@ -80,10 +80,10 @@ public class BulletItem : MonoBehaviour {
             if (target == null || !target.gameObject.activeSelf)//敌人死亡 飞向半个屏幕上方 重绕半圈
             {
                 // With no live target, the round drifts toward a point above the screen over the
-                // player and circles it at random.
+                // player and circles it at random; the rock turns only to a target not yet destroyed.
                 Vector3 pos = new Vector3(Singleton.Instance.m_GameMgr.m_Player.transform.position.x, Screen.height + 300, 0);
                 transform.position = Vector3.Lerp(transform.position, pos, Singleton.Instance.m_GameMgr.m_UnScaleDeltaTime * 6);
-                m_Rock.transform.LookAt2D(target.transform);
+                if (target != null) m_Rock.transform.LookAt2D(target.transform);
                 transform.RotateAround(pos, Vector3.forward, Singleton.Instance.m_GameMgr.m_UnScaleDeltaTime * Random.Range(-500, 500));
                 if (transform.localPosition.y > Screen.height / 2)
                 {

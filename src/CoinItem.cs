@@ -73,14 +73,13 @@ public class CoinItem : MonoBehaviour {
         m_Collier2d.enabled = true;
         spr_Coin.sprite = Gutil.GetUISpriteByPath("Sprite/Coin/" + dicCoinSpr[coinNum]);
         m_CoinNum = coinNum;
+        stayTime = 3;
     }
     private void OnCollisionStay2D(Collision2D collision)
     {
         //停留多久掉落
         if (collision.transform.tag == "Wall")
         {
-            // stayTime is never reset, so a reused coin keeps whatever time it had left from an
-            // earlier use.
             stayTime -= Time.deltaTime;
             if (stayTime < 1)
             {

@@ -15,7 +15,7 @@ public class GameDataMgr
     /// <summary> Offline earnings stop growing after this many minutes away. </summary>
     private const int MaxOffLineMinutes = 480;
     /// <summary> Offline coins per minute away, before the OffTime upgrade. </summary>
-    private const float OffLineCoinRate = 1;
+    private const int OffLineCoinRate = 1;
 
     #region Getsets
     /// <summary>
@@ -399,20 +399,7 @@ public class GameDataMgr
         mobleOpen = PlayerPrefs.GetInt("MobleOpen", 1) == 1;
         soundOpen = PlayerPrefs.GetInt("SoundOpen", 1) == 1;
         musicOpen = PlayerPrefs.GetInt("MusicOpen", 1) == 1;
-        string json = PlayerPrefs.GetString("OffLineTime", "");
-        if (!string.IsNullOrEmpty(json))
-        {
-            OffLineTime offLineTime = JsonUtility.FromJson<OffLineTime>(json);
-            DateTime exitTime = new DateTime(offLineTime.Year, offLineTime.Mouth, offLineTime.Day, offLineTime.Hour, offLineTime.Minute, offLineTime.Second);
-            offLineMinutes = (int)(TimeUtil.ExecDateDiff(exitTime, DateTime.Now) / 60);
-        }
     }
-
-    /// <summary>
-    /// Whole minutes between the saved exit time and this start, so time spent playing never
-    /// counts; SetOffLineCoin clears it.
-    /// </summary>
-    private int offLineMinutes;
 
     /// <summary>
     /// Skin 1001 is owned from the start; the others once CheckSkin has saved them unlocked.
@@ -456,7 +443,6 @@ public class GameDataMgr
     /// </summary>
     public void SetOffLineCoin()
     {
-        offLineMinutes = 0;
         DateTime now = DateTime.Now;
         OffLineTime offLineTime = new OffLineTime();
         offLineTime.Year = now.Year;
@@ -470,17 +456,26 @@ public class GameDataMgr
 
     /// <summary>
     /// Whole minutes since the saved time (at most 480) times the base rate times the OffTime
-    /// upgrade's percentage as MainView shows it: level 3 gives 1.2, so 10 minutes give 12 coins.
-    /// Nothing saved yet gives 0.
+    /// upgrade's percentage as MainView shows it: level 4 shows 130%, so 90 minutes give 117 coins.
+    /// Counted in whole percent, since 1.3 as a float falls short and would give 116. Nothing
+    /// saved yet gives 0.
     /// </summary>
     public int GetOffLineCoin()
     {
-        int minutes = offLineMinutes;
+        string json = PlayerPrefs.GetString("OffLineTime", "");
+        if (string.IsNullOrEmpty(json))
+        {
+            return 0;
+        }
+        OffLineTime offLineTime = JsonUtility.FromJson<OffLineTime>(json);
+        DateTime exitTime = new DateTime(offLineTime.Year, offLineTime.Mouth, offLineTime.Day, offLineTime.Hour, offLineTime.Minute, offLineTime.Second);
+        int minutes = (int)(TimeUtil.ExecDateDiff(exitTime, DateTime.Now) / 60);
         if (minutes > MaxOffLineMinutes)
         {
             minutes = MaxOffLineMinutes;
         }
-        return (int)(minutes * OffLineCoinRate * ((m_OffLineLevel - 1) * 0.1f + 1));
+        int percent = (m_OffLineLevel - 1) * 10 + 100;
+        return minutes * OffLineCoinRate * percent / 100;
     }
 
     public bool IsShowOffline()

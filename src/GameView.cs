@@ -57,12 +57,14 @@ public class GameView : ViewBase
     }
 
     /// <summary>
-    /// Progress is units destroyed over the level's units, as the result screen shows it.
+    /// Progress is units destroyed over the level's units, as the result screen shows it. The bar
+    /// opens a frame before the level's units are counted, so until then it shows none.
     /// </summary>
     private void UpdateActionProgress(int id, object param)
     {
+        EnemyControl enemyControl = Singleton.Instance.m_GameMgr.m_EnemyControl;
         lbl_CurLevel.text = Singleton.Instance.m_GameDataMgr.m_ActionLevel.ToString();
         lbl_NextLevel.text = (Singleton.Instance.m_GameDataMgr.m_ActionLevel + 1).ToString();
-        Slider_Progress.value = (float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / (float)Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount;
+        Slider_Progress.value = enemyControl.m_ActionEnemyCount > 0 ? (float)enemyControl.DestoryEnemyCount / enemyControl.m_ActionEnemyCount : 0;
     }
 }

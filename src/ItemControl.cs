@@ -122,7 +122,7 @@ public class ItemControl : MonoBehaviour {
         }
         if (Input.GetKeyDown(KeyCode.Alpha1))
         {
-            m_ItemType = ItemType.Wingman;
+            GetItem(ItemType.Wingman);
             Singleton.Instance.m_GameMgr.m_Player.SetWingman(true);
         }
     }

@@ -383,8 +383,8 @@ public class MainView : ViewBase
                 this.spr_Bg.color = this.bgDiColors[1];
                 this.lbl_AttributeUpgradeTitle.text = Singleton.Instance.m_GameLanguage.GetInfo(10003);
                 // Shown as a percent, +10% per level above 1. For example, level 3 gives
-                // (2*0.1+1)*100 = 120%.
-                this.lbl_AttributeUpgrade.text = ((Singleton.Instance.m_GameDataMgr.m_PowerLevel - 1) * 0.1f + 1.0f) * 100.0f + "%";
+                // (2*0.1+1)*100 = 120%, with no decimals since the float product is 120.00001.
+                this.lbl_AttributeUpgrade.text = (((Singleton.Instance.m_GameDataMgr.m_PowerLevel - 1) * 0.1f + 1.0f) * 100.0f).ToString("f0") + "%";
                 this.lbl_Cost.text = Gutil.ConvertNum(GetLevelUpCoin(Singleton.Instance.m_GameDataMgr.m_PowerLevel));
                 break;
             case UpgradeType.Time:
@@ -403,7 +403,7 @@ public class MainView : ViewBase
                 this.spr_Upgrade.color = this.bgColors[3];
                 this.spr_Bg.color = this.bgDiColors[3];
                 this.lbl_AttributeUpgradeTitle.text = Singleton.Instance.m_GameLanguage.GetInfo(10004);
-                this.lbl_AttributeUpgrade.text = ((Singleton.Instance.m_GameDataMgr.m_CoinLevel - 1) * 0.1f + 1) *100.0f + "%";
+                this.lbl_AttributeUpgrade.text = (((Singleton.Instance.m_GameDataMgr.m_CoinLevel - 1) * 0.1f + 1) *100.0f).ToString("f0") + "%";
                 this.lbl_Cost.text = Gutil.ConvertNum(GetLevelUpCoin(Singleton.Instance.m_GameDataMgr.m_CoinLevel));
                 break;
             case UpgradeType.OffTime:
@@ -411,7 +411,7 @@ public class MainView : ViewBase
                 this.spr_Upgrade.color = this.bgColors[4];
                 this.spr_Bg.color = this.bgDiColors[4];
                 this.lbl_AttributeUpgradeTitle.text = Singleton.Instance.m_GameLanguage.GetInfo(10005);
-                this.lbl_AttributeUpgrade.text = ((Singleton.Instance.m_GameDataMgr.m_OffLineLevel - 1) * 0.1f + 1)* 100.0f + "%";
+                this.lbl_AttributeUpgrade.text = (((Singleton.Instance.m_GameDataMgr.m_OffLineLevel - 1) * 0.1f + 1)* 100.0f).ToString("f0") + "%";
                 this.lbl_Cost.text = Gutil.ConvertNum(GetLevelUpCoin(Singleton.Instance.m_GameDataMgr.m_OffLineLevel));
                 break;
         }
