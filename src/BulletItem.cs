@@ -80,7 +80,7 @@ public class BulletItem : MonoBehaviour {
             if (target == null || !target.gameObject.activeSelf)//敌人死亡 飞向半个屏幕上方 重绕半圈
             {
                 // With no live target, the round drifts toward a point above the screen over the
-                // player and circles it at random; the rock turns only to a target not yet destroyed.
+                // player and circles it at random; the rock faces the old target only if it exists.
                 Vector3 pos = new Vector3(Singleton.Instance.m_GameMgr.m_Player.transform.position.x, Screen.height + 300, 0);
                 transform.position = Vector3.Lerp(transform.position, pos, Singleton.Instance.m_GameMgr.m_UnScaleDeltaTime * 6);
                 if (target != null) m_Rock.transform.LookAt2D(target.transform);
