@@ -45,14 +45,7 @@ public class TableMgr
     /// </summary>
     public Td_Item.Param GetItem(int id)
     {
-        for (int i = 0; i < m_TdItem.Params.Count; i++)
-        {
-            if (m_TdItem.Params[i].Id == id)
-            {
-                return m_TdItem.Params[i];
-            }
-        }
-        return null;
+        return m_TdItem.Params.Find(p => p.Id == id);
     }
 
     public List<Td_Item.Param> GetItemList()
@@ -62,14 +55,7 @@ public class TableMgr
 
     public Td_Skin.Param GetSkin(int skinId)
     {
-        for (int i = 0; i < m_TdSkin.Params.Count; i++)
-        {
-            if (m_TdSkin.Params[i].SkinId == skinId)
-            {
-                return m_TdSkin.Params[i];
-            }
-        }
-        return null;
+        return m_TdSkin.Params.Find(p => p.SkinId == skinId);
     }
 
     /// <summary>
@@ -82,14 +68,7 @@ public class TableMgr
 
     public Td_Weapon.Param GetWeapon(int id)
     {
-        for (int i = 0; i < m_TdWeapon.Params.Count; i++)
-        {
-            if (m_TdWeapon.Params[i].Id == id)
-            {
-                return m_TdWeapon.Params[i];
-            }
-        }
-        return null;
+        return m_TdWeapon.Params.Find(p => p.Id == id);
     }
 
     public List<Td_Weapon.Param> GetWeaponList()
@@ -102,25 +81,11 @@ public class TableMgr
     /// </summary>
     public Td_EnemyAction.Param getEnemyAction(int level)
     {
-        for (int i = 0; i < m_TdEnemyAction.Params.Count; i++)
-        {
-            if (m_TdEnemyAction.Params[i].Id == level)
-            {
-                return m_TdEnemyAction.Params[i];
-            }
-        }
-        return m_TdEnemyAction.Params[m_TdEnemyAction.Params.Count - 1];
+        return m_TdEnemyAction.Params.Find(p => p.Id == level) ?? m_TdEnemyAction.Params[m_TdEnemyAction.Params.Count - 1];
     }
 
     public Td_EnemyGroup.Param GetEnemyGroup(int id)
     {
-        for (int i = 0; i < m_TdEnemyGroup.Params.Count; i++)
-        {
-            if (m_TdEnemyGroup.Params[i].Id == id)
-            {
-                return m_TdEnemyGroup.Params[i];
-            }
-        }
-        return null;
+        return m_TdEnemyGroup.Params.Find(p => p.Id == id);
     }
 }

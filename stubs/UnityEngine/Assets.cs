@@ -36,8 +36,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     /// Loads from <AppContext.BaseDirectory>/Resources: .prefab (prefab GameObject, not in the scene),
@@ -153,20 +151,12 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue)
         {
             Prefs.TryGetValue(key, out object v);
             return v is int i ? i : v is float f ? (int)f : defaultValue;
-        }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            Prefs.TryGetValue(key, out object v);
-            return v is float f ? f : v is int i ? i : defaultValue;
         }
 
         public static string GetString(string key) { return GetString(key, ""); }
@@ -177,7 +167,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Prefs[key] = value; Save(); }
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
 
         public static void Save()

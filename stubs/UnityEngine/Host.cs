@@ -340,7 +340,5 @@ namespace UnityEngine
                 return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-save");
             }
         }
-
-        public static void Quit() { }
     }
 }
