@@ -86,6 +86,10 @@ public class MainView : ViewBase
     private int AdIndex = -1;
     private long UpgradeTimer = -1;
     private long PerLevelTimer = -1;
+    /// <summary>
+    /// Set while the Upgrade ad's reward runs OnClickUpgrade, so that call costs nothing.
+    /// </summary>
+    private bool IsFreeUpgrade = false;
     public MainView(bool isSucess = false) {
         m_IsScuess = isSucess;
     }
@@ -576,6 +580,7 @@ public class MainView : ViewBase
                 }
                 break;
         }
+        IsFreeUpgrade = false;
         this.InitData();
     }
 
@@ -721,7 +726,7 @@ public class MainView : ViewBase
 
     /// <summary>
     /// The reward is granted only after the ad movie finishes. The free slot is cleared first, then
-    /// OnClickUpgrade runs, so the reward goes through the normal paid path.
+    /// OnClickUpgrade runs at no cost.
     /// </summary>
     private void AdMoiveEndCallBack(int id, object param)
     {
@@ -734,8 +739,7 @@ public class MainView : ViewBase
             AdIndex = -1;
             btn_Free.gameObject.SetActive(false);
             btn_Upgrade.gameObject.SetActive(true);
-            // This is the same path as a paid upgrade, so it still checks and deducts coins. With
-            // too few coins the free upgrade does nothing.
+            IsFreeUpgrade = true;
             OnClickUpgrade();
         }
     }
@@ -803,10 +807,13 @@ public class MainView : ViewBase
 
     /// <summary>
     /// Upgrade price for the current level: ceil((level-1)*level/2.5 + 1). Level 1 costs 1, level 2
-    /// costs 2 (0.8+1 rounded up), level 5 costs 9, level 10 costs 37.
+    /// costs 2 (0.8+1 rounded up), level 5 costs 9, level 10 costs 37. Nothing while the free
+    /// upgrade is given.
     /// </summary>
     public int GetLevelUpCoin(int level)
     {
+        if (IsFreeUpgrade)
+            return 0;
         // The float division makes the cost grow quadratically. Integer math here would change the
         // rounding of every price.
         return Mathf.CeilToInt((level - 1) * level / 2.5f + 1);

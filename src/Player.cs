@@ -37,7 +37,8 @@ public class Player : MonoBehaviour
             if (life <= 0 && Singleton.Instance.m_GameMgr.m_GameState == GameState.Gaming)
             {
                 Singleton.Instance.m_MusicMgr.PlayerSound("hurt", 1f);
-                Singleton.Instance.m_AndroidMoble.Shake(1000L, 1);
+                if (Singleton.Instance.m_GameDataMgr.m_MobleOpen)
+                    Singleton.Instance.m_AndroidMoble.Shake(1000L, 1);
                 Singleton.Instance.m_GameMgr.m_CameraShake.ShakeOnce(2, 10, 2);
                 if (Singleton.Instance.m_GSdk.AdAvailable("Revive", 0) || Singleton.Instance.m_GameDataMgr.m_HeartNUm > 0)
                 {

@@ -35,6 +35,7 @@ public class ReliveView : ViewBase
 		m_Buy = Gutil.FindChirdInParent ("Buy", reliveUI.transform);
 		m_Have = Gutil.FindChirdInParent ("Have", reliveUI.transform);
 		lbl_HeartNum = Gutil.FindChirdInParent ("lbl_HeartNum", reliveUI.transform).GetComponent<Text> ();
+		lbl_HeartNum.text = Singleton.Instance.m_GameDataMgr.m_HeartNUm.ToString ();
 		// The Have block shows while stored lives exist, otherwise the Buy block.
 		if (Singleton.Instance.m_GameDataMgr.m_HeartNUm > 0) {
 			m_Buy.gameObject.SetActive (false);
@@ -150,6 +151,7 @@ public class ReliveView : ViewBase
 	{
 		// Each purchase grants ten lives, then the Have and Buy blocks are refreshed.
 		Singleton.Instance.m_GameDataMgr.m_HeartNUm += 10;
+		lbl_HeartNum.text = Singleton.Instance.m_GameDataMgr.m_HeartNUm.ToString ();
 		if (Singleton.Instance.m_GameDataMgr.m_HeartNUm > 0) {
 			m_Buy.gameObject.SetActive (false);
 			m_Have.gameObject.SetActive (true);

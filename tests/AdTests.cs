@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -72,16 +74,39 @@ public class AdTests : GameTest
         Click("btn_BuyLife");
         Assert.Equal(10, Data.m_HeartNUm);
         Assert.True(Shown("Have"));
+        Assert.Equal("10", Label("lbl_HeartNum"));
         Click("btn_Revive");
 
         // With lives stored, a death opens the popup though the Revive ad is still loading.
         PlayToDeath();
         Assert.Equal(GameState.Relife, Game.m_GameState);
+        Assert.Equal("10", Label("lbl_HeartNum"));
         Click("btn_BuyLife");
         Assert.Equal(9, Data.m_HeartNUm);
         Assert.Equal(GameState.Gaming, Game.m_GameState);
         Assert.False(Shown("btn_BuyLife"));
         Assert.Equal(new[] { "Revive" }, shown);
+    }
+
+    [Fact]
+    public void TheFreeUpgradeOfTheLevelSummaryRaisesItsLevelWithNoCoins()
+    {
+        Click("btn_SwipeToBegin");
+        PlayUnderBalls(60);
+        Assert.Equal(GameState.Sucess, Game.m_GameState);
+        Data.m_Coin = 0;
+        string upgrade = new[] { "Speed", "Power", "Time", "Coin", "OffTime" }.First(u =>
+        {
+            Click("toggle_" + u);
+            return Shown("btn_Free");
+        });
+        int[] levels = { Data.m_SpeedLevel, Data.m_PowerLevel, Data.m_TimeLevel, Data.m_CoinLevel, Data.m_OffLineLevel };
+        Click("btn_Free");
+        Assert.Equal(new[] { "Upgrade" }, shown);
+        int[] now = { Data.m_SpeedLevel, Data.m_PowerLevel, Data.m_TimeLevel, Data.m_CoinLevel, Data.m_OffLineLevel };
+        Assert.Equal(levels.Select((level, i) => upgrade == Enum.GetName(typeof(UpgradeType), i) ? level + 1 : level), now);
+        Assert.Equal(0, Data.m_Coin);
+        Assert.False(Shown("btn_Free"));
     }
 
     [Fact]

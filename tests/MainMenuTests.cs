@@ -178,6 +178,15 @@ public class MainMenuTests : GameTest
             PlayUnderBalls(3);
             Assert.InRange(Game.m_EnemyControl.DestoryEnemyCount, kills + 1, int.MaxValue);
             Assert.Equal(shakes, log.ToString().Split("vibrate 20 ms").Length - 1);
+
+            // Nor does the tank's death.
+            EngineHost.Release();
+            for (int i = 0; i < 60 * 60 && Game.m_GameState == GameState.Gaming; i++)
+            {
+                EngineHost.RunFrame(Host.FrameTime);
+            }
+            Assert.Equal(GameState.Relife, Game.m_GameState);
+            Assert.DoesNotContain("vibrate 1000 ms", log.ToString());
         }
         finally
         {

@@ -12,6 +12,9 @@ public static class Host
 {
     public const float FrameTime = 1f / 60f;
 
+    /// <summary> The tags of what show places on the play field. </summary>
+    private static readonly string[] FieldTags = { "Player", "Enemy", "Coin", "Item" };
+
     public static void Main()
     {
         Boot();
@@ -94,7 +97,14 @@ public static class Host
         switch (args[0])
         {
             case "wait":
-                Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out x))
+                {
+                    Wait(x);
+                }
+                else
+                {
+                    output.WriteLine("usage: wait S");
+                }
                 break;
             case "touch":
                 if (args.Length == 3 && float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
@@ -158,7 +168,9 @@ public static class Host
     }
 
     /// <summary>
-    /// The screen: every active Text as name: text, every active Button and Toggle with its state.
+    /// The screen: every active Text as name: text, every active Button and Toggle with its state,
+    /// every Slider's value, and where the play field's tanks, balls, coins and items are, in the
+    /// screen points that touch takes.
     /// </summary>
     public static void Show(TextWriter output)
     {
@@ -167,6 +179,11 @@ public static class Host
             if (!obj.activeInHierarchy)
             {
                 continue;
+            }
+            if (Array.IndexOf(FieldTags, obj.tag) >= 0)
+            {
+                Vector3 at = Camera.main.WorldToScreenPoint(obj.transform.position);
+                output.WriteLine("[" + obj.tag + " " + obj.name + " at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y) + "]");
             }
             Text text = obj.GetComponent<Text>();
             if (text != null)
@@ -182,6 +199,11 @@ public static class Host
             if (toggle != null)
             {
                 output.WriteLine("[toggle " + obj.name + (toggle.isOn ? " on]" : " off]"));
+            }
+            Slider slider = obj.GetComponent<Slider>();
+            if (slider != null)
+            {
+                output.WriteLine("[slider " + obj.name + " " + slider.value.ToString("F2", CultureInfo.InvariantCulture) + "]");
             }
         }
     }
