@@ -14,15 +14,6 @@ public class AdTests : GameTest
         Singleton.Instance.m_EventMgr.AddEvent(EventName.AdMoiveEnd, (id, param) => shown.Add(JsonUtility.FromJson<AdsitData>((string)param).adSite));
     }
 
-    /// <summary> Runs frames, the finger held where it is, until a ball ends the round. </summary>
-    private static void PlayToDeath()
-    {
-        for (int i = 0; i < 60 * 60 && Game.m_GameState == GameState.Gaming; i++)
-        {
-            EngineHost.RunFrame(Host.FrameTime);
-        }
-    }
-
     private static void StartAndDie()
     {
         Click("btn_SwipeToBegin");
@@ -95,16 +86,16 @@ public class AdTests : GameTest
         PlayUnderBalls(60);
         Assert.Equal(GameState.Sucess, Game.m_GameState);
         Data.m_Coin = 0;
-        string upgrade = new[] { "Speed", "Power", "Time", "Coin", "OffTime" }.First(u =>
+        int free = Array.FindIndex(Enum.GetNames(typeof(UpgradeType)), u =>
         {
             Click("toggle_" + u);
             return Shown("btn_Free");
         });
-        int[] levels = { Data.m_SpeedLevel, Data.m_PowerLevel, Data.m_TimeLevel, Data.m_CoinLevel, Data.m_OffLineLevel };
+        Func<int[]> levels = () => new[] { Data.m_SpeedLevel, Data.m_PowerLevel, Data.m_TimeLevel, Data.m_CoinLevel, Data.m_OffLineLevel };
+        int[] before = levels();
         Click("btn_Free");
         Assert.Equal(new[] { "Upgrade" }, shown);
-        int[] now = { Data.m_SpeedLevel, Data.m_PowerLevel, Data.m_TimeLevel, Data.m_CoinLevel, Data.m_OffLineLevel };
-        Assert.Equal(levels.Select((level, i) => upgrade == Enum.GetName(typeof(UpgradeType), i) ? level + 1 : level), now);
+        Assert.Equal(before.Select((level, i) => i == free ? level + 1 : level), levels());
         Assert.Equal(0, Data.m_Coin);
         Assert.False(Shown("btn_Free"));
     }

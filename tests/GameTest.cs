@@ -64,6 +64,15 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary> Runs frames, the finger held where it is, until a ball ends the round. </summary>
+    protected static void PlayToDeath()
+    {
+        for (int i = 0; i < 60 * 60 && Game.m_GameState == GameState.Gaming; i++)
+        {
+            EngineHost.RunFrame(Host.FrameTime);
+        }
+    }
+
     protected static void Click(string name)
     {
         Assert.Null(Host.Click(name));

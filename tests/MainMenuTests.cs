@@ -181,10 +181,7 @@ public class MainMenuTests : GameTest
 
             // Nor does the tank's death.
             EngineHost.Release();
-            for (int i = 0; i < 60 * 60 && Game.m_GameState == GameState.Gaming; i++)
-            {
-                EngineHost.RunFrame(Host.FrameTime);
-            }
+            PlayToDeath();
             Assert.Equal(GameState.Relife, Game.m_GameState);
             Assert.DoesNotContain("vibrate 1000 ms", log.ToString());
         }
