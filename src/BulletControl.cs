@@ -55,7 +55,8 @@ public class BulletControl : MonoBehaviour
         }
         if (listBullet.Count > 0)
         {
-            for (int i = 0; i < listBullet.Count; i++)
+            // Backward, since a bullet may take itself out of listBullet.
+            for (int i = listBullet.Count - 1; i >= 0; i--)
             {
                 if (listBullet[i] != null)
                 {
@@ -280,9 +281,8 @@ public class BulletControl : MonoBehaviour
     /// <param name="bulletItem"></param>
     public void RemoveBullet(BulletItem bulletItem)
     {
-        // removeBullet is set back to null after every removal, so this check only returns when
-        // bulletItem is also null.
-        if (removeBullet == bulletItem)
+        // A bullet already back in the pool is not pooled twice.
+        if (listBulletCatch.Contains(bulletItem))
         {
             return;
         }

@@ -66,9 +66,7 @@ public class BulletItem : MonoBehaviour {
             {
                 if (Singleton.Instance.m_GameMgr.m_EnemyControl.m_ListEnemy.Count > 0)
                 {
-                    // The int overload of Random.Range excludes its upper bound, so the last enemy
-                    // in the list is never chosen, and with one enemy index 0 is always returned.
-                    target = Singleton.Instance.m_GameMgr.m_EnemyControl.m_ListEnemy[Random.Range(0, Singleton.Instance.m_GameMgr.m_EnemyControl.m_ListEnemy.Count - 1)];
+                    target = Singleton.Instance.m_GameMgr.m_EnemyControl.m_ListEnemy[Random.Range(0, Singleton.Instance.m_GameMgr.m_EnemyControl.m_ListEnemy.Count)];
                 }
             }
             timer += Singleton.Instance.m_GameMgr.m_UnScaleDeltaTime;

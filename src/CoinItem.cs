@@ -74,6 +74,7 @@ public class CoinItem : MonoBehaviour {
         spr_Coin.sprite = Gutil.GetUISpriteByPath("Sprite/Coin/" + dicCoinSpr[coinNum]);
         m_CoinNum = coinNum;
         stayTime = 3;
+        spr_Coin.color = new Color(spr_Coin.color.r, spr_Coin.color.g, spr_Coin.color.b, 1);
     }
     private void OnCollisionStay2D(Collision2D collision)
     {

@@ -53,16 +53,14 @@ public class EnemyItem : MonoBehaviour
                 }
                 if(Singleton.Instance.m_GameMgr.m_Wall.m_skin.SkinId!=1007)
                 {
-                    // Range with int bounds excludes the upper bound, so the last colour in
-                    // m_EffectColor is never picked.
-                    GameObject temp = EffectMgr.Instance.ShowEffectOut("blast02",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length-1)],false);
+                    GameObject temp = EffectMgr.Instance.ShowEffectOut("blast02",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)],false);
                     temp.transform.localScale = new Vector3(m_EnemyLevel * 0.5f + 1, 
                                                             m_EnemyLevel * 0.5f + 1,
                                                             m_EnemyLevel * 0.5f + 1) * 300;
                 }
                 else
                 {
-                    GameObject temp = EffectMgr.Instance.ShowEffectOut("blast",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length-1)],false);
+                    GameObject temp = EffectMgr.Instance.ShowEffectOut("blast",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)],false);
                     temp.transform.localScale = new Vector3(m_EnemyLevel * 0.5f + 1, 
                                                             m_EnemyLevel * 0.5f + 1,
                                                             m_EnemyLevel * 0.5f + 1) * 600;
@@ -71,7 +69,7 @@ public class EnemyItem : MonoBehaviour
                   if(Singleton.Instance.m_GameMgr.m_Wall.m_skin.SkinId == 1005){
                     EnemyEffect directorPlayer = Gutil.InstanceGameObject("Effect/EnemyEffect", Singleton.Instance.m_GameMgr.m_Wall.gameObject).AddComponent<EnemyEffect>();
                     directorPlayer.transform.position = transform.position;
-                    directorPlayer.Init(m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length-1)]);
+                    directorPlayer.Init(m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)]);
                     directorPlayer.transform.localScale = new Vector3(m_EnemyLevel * 0.2f + 1, 
                                                             m_EnemyLevel * 0.2f + 1,
                                                             m_EnemyLevel * 0.2f + 1);

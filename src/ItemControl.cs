@@ -53,9 +53,9 @@ public class ItemControl : MonoBehaviour {
         {
             weight += item[i].weight;
         }
-        // The float overload includes both ends and never draws below 1. With weights 10 and 20,
-        // temp falls in 1..30, and a draw under 10 picks the first entry.
-        float temp = Random.Range(1, weight);
+        // The float overload includes both ends. With weights 10 and 20, temp falls in 0..30, and
+        // a draw under 10 picks the first entry.
+        float temp = Random.Range(0, weight);
         float itemweight = 0;
         Debug.Log(temp);
         Debug.Log(weight);

@@ -783,7 +783,7 @@ public class MainView : ViewBase
         AdsitData data = JsonUtility.FromJson<AdsitData>(json);
         if(data!=null&&data.adSite=="Upgrade")
         {
-            
+            btn_Free.interactable = true;
         }
     }
 
@@ -793,8 +793,7 @@ public class MainView : ViewBase
         // The timestamp marks this request; the ad callbacks show the ad only when the reply
         // carries the same value.
         UpgradeTimer = TimeUtil.GetNowTimeFrom1970();
-        // This disables the Free button to stop repeated requests. Nothing shown here re-enables
-        // it.
+        // This disables the Free button to stop repeated requests until the ad closes.
         btn_Free.interactable = false;
         if(Singleton.Instance.m_GSdk.AdAvailable("Upgrade", UpgradeTimer))
         {

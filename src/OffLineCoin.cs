@@ -27,9 +27,7 @@ public class OffLineCoin : MonoBehaviour {
 	 void Awake()
     {
 		spr_Coin = Gutil.FindChirdInParent("spr_Coin", transform).GetComponent<Image>();
-		// Random.Range with ints excludes the upper bound, so with seven entries the index runs 0
-		// to 5 and the last entry is never picked.
-		int m_Index = Random.Range(0,colorIndex.Length - 1);
+		int m_Index = Random.Range(0,colorIndex.Length);
 		spr_Coin.sprite = Gutil.GetUISpriteByPath($"Sprite/Coin/{dicCoinSpr[colorIndex[m_Index]]}");
 
 		// Stagger per coin so the fifty spawned together do not all fade at once.

@@ -106,9 +106,7 @@ public class Player : MonoBehaviour
                     temp.Add(weaponList[i]);
                 }
             }
-            // The lower bound is 1, so the first unlocked weapon is never chosen; with one or no
-            // unlocked weapons, temp[index] fails.
-            int index = UnityEngine.Random.Range(1, temp.Count);
+            int index = UnityEngine.Random.Range(0, temp.Count);
             if (index == temp.Count)
             {
                 index = temp.Count - 1;
@@ -202,6 +200,12 @@ public class Player : MonoBehaviour
             {
                 if (leftSkin != null)
                 {
+                    // An entry cut short leaves moveTimer part-way, so the exit counts from 0.
+                    if (isMoveIn)
+                    {
+                        isMoveIn = false;
+                        moveTimer = 0;
+                    }
                     if (moveTimer < 1)
                     {
                         moveTimer += Singleton.Instance.m_GameMgr.m_UnScaleDeltaTime;
@@ -269,7 +273,10 @@ public class Player : MonoBehaviour
                         {
                             skinImages[i].color = Color.white;
                         }
-                        m_EnemyItem.lbl_EnemyLife.color = Color.white;
+                        if (m_EnemyItem != null)
+                        {
+                            m_EnemyItem.lbl_EnemyLife.color = Color.white;
+                        }
                     }
                 }
                 else
@@ -361,7 +368,10 @@ public class Player : MonoBehaviour
         {
             skinImages[i].color = Color.white;
         }
-        m_EnemyItem.lbl_EnemyLife.color = Color.white;
+        if (m_EnemyItem != null)
+        {
+            m_EnemyItem.lbl_EnemyLife.color = Color.white;
+        }
     }
 
     //Trigger the enemy

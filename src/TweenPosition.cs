@@ -56,6 +56,7 @@ public class TweenPosition : MonoBehaviour
                 if(m_CallBack!= null)
                 {
                     m_CallBack();
+                    m_CallBack = null;
                 }
             }
         }
@@ -70,16 +71,19 @@ public class TweenPosition : MonoBehaviour
                 if(m_CallBack!= null)
                 {
                     m_CallBack();
+                    m_CallBack = null;
                 }
             }
         }
         if(IsLoop)
         {
+            // Each end restarts timer at 0 the other way, so the object goes back and forth.
             if(timer >= 1.0f)
             {
-                isRevert = true;
+                isRevert = !isRevert;
+                timer = 0;
             }
-            if(timer <= 0)
+            else if(timer <= 0)
             {
                 isRevert = false;
             }

@@ -24,10 +24,10 @@ public class TweenRotation : MonoBehaviour
         {
             timer -= Time.deltaTime / costTime;
         }
-        // Without looping, the rotation stops updating once timer passes 1.
+        // Without looping, the rotation stops at end once timer passes 1.
         if (timer >= 1 && !IsLoop)
         {
-
+            transform.localEulerAngles = end;
             return;
         }
         // When looping, timer rises to 1, falls back to 0, then rises again.

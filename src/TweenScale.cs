@@ -31,11 +31,12 @@ public class TweenScale : MonoBehaviour {
         {
             timer -= Time.deltaTime / costTime;
         }
-        // Without looping, reaching 1 flips the direction, so the scale then eases back toward
-        // begin.
+        // Without looping, reaching 1 sets the end scale and flips the direction, so the scale
+        // then eases back toward begin.
         if (timer >= 1 && !IsLoop)
         {
             isRevert = true;
+            transform.localScale = end;
             return;
         }
         if(IsLoop)

@@ -146,7 +146,7 @@ public class AdTests : GameTest
     public void DoubleRewardAddsTheRoundCoinsAgainOnceTheAdHasLoaded()
     {
         Click("btn_SwipeToBegin");
-        PlayUnderBalls(4);
+        PlayTillACoin();
         PlayToDeath();
         Click("btn_ReStart");
         int coins = Data.m_Coin;
@@ -156,7 +156,9 @@ public class AdTests : GameTest
 
         // The next result screen's ad is still loading when asked: it shows once loaded.
         Click("btn_TapToContinue");
-        StartAndDie();
+        Click("btn_SwipeToBegin");
+        PlayTillACoin();
+        PlayToDeath();
         Click("btn_ReStart");
         coins = Data.m_Coin;
         Assert.True(Game.m_GameCoin > 0);

@@ -45,12 +45,21 @@ public abstract class GameTest : IDisposable
 
     /// <summary>
     /// Holds a finger under the lowest ball in play for that long, so the tank follows and fires
-    /// at it; returns when the round stops.
+    /// at it; returns when the round stops. While lives are stored, a death spends one and play
+    /// goes on.
     /// </summary>
     protected static void PlayUnderBalls(float seconds)
     {
-        for (int i = Mathf.RoundToInt(seconds * 60); i > 0 && Game.m_GameState == GameState.Gaming; i--)
+        for (int i = Mathf.RoundToInt(seconds * 60); i > 0; i--)
         {
+            if (Game.m_GameState == GameState.Relife && Data.m_HeartNUm > 0)
+            {
+                Click("btn_BuyLife");
+            }
+            if (Game.m_GameState != GameState.Gaming)
+            {
+                return;
+            }
             EnemyItem lowest = null;
             foreach (EnemyItem enemy in Game.m_EnemyControl.m_ListEnemy)
             {
@@ -62,6 +71,16 @@ public abstract class GameTest : IDisposable
             EngineHost.Touch(new Vector2((lowest != null ? lowest.transform.position.x : 0) + Screen.width / 2, 300));
             EngineHost.RunFrame(Host.FrameTime);
         }
+    }
+
+    /// <summary> Plays under the balls till the tank has picked up a coin, then lifts the finger. </summary>
+    protected static void PlayTillACoin()
+    {
+        for (int i = 0; i < 60 * 60 && Game.m_GameCoin == 0; i++)
+        {
+            PlayUnderBalls(1 / 60f);
+        }
+        EngineHost.Release();
     }
 
     /// <summary> Runs frames, the finger held where it is, until a ball ends the round. </summary>

@@ -93,8 +93,19 @@ public class HelperTests : GameTest
         EngineHost.RunFrame(Host.FrameTime);
         punch.Play();
         List<float> scales = Track(() => punch.transform.localScale.x, 0.5f);
-        Assert.InRange(scales.Max(), 1.25f, 1.3f);
+        Assert.Equal(1.3f, scales.Max());
         Assert.Equal(1f, scales.Last());
+
+        // The settings panel's slide calls its callback once when it ends.
+        TweenPosition slide = new GameObject("slide").AddComponent<TweenPosition>();
+        slide.end = new Vector3(100, 0);
+        slide.costTime = 0.5f;
+        int calls = 0;
+        slide.Play(true, () => calls++);
+        Track(() => 0, 1);
+        Assert.Equal(1, calls);
+        slide.IsLoop = true;
+        slide.Play();
 
         TweenScale pulse = new GameObject("pulse").AddComponent<TweenScale>();
         pulse.end = Vector3.one * 2;
@@ -106,11 +117,12 @@ public class HelperTests : GameTest
         turn.IsLoop = true;
         turn.costTime = 0.5f;
         // Both go begin to end in costTime and back, again and again.
-        List<float> turns = new List<float>();
-        List<float> pulses = Track(() => { turns.Add(turn.transform.localEulerAngles.z); return pulse.transform.localScale.x; }, 2);
+        List<float> turns = new List<float>(), slides = new List<float>();
+        List<float> pulses = Track(() => { turns.Add(turn.transform.localEulerAngles.z); slides.Add(slide.transform.localPosition.x); return pulse.transform.localScale.x; }, 2);
         int[] halves = { 29, 59, 89, 119 };
         Assert.Equal(new[] { 2f, 1, 2, 1 }, halves.Select(i => pulses[i]), new Near(0.05f));
         Assert.Equal(new[] { 90f, 0, 90, 0 }, halves.Select(i => turns[i]), new Near(3));
+        Assert.Equal(new[] { 0f, 100, 0, 100 }, halves.Select(i => slides[i]), new Near(4));
     }
 
     class Near : IEqualityComparer<float>

@@ -16,13 +16,14 @@ public class RoundTests : GameTest
     [Fact]
     public void ClearingLevelOneShowsItsSummaryAndTapToContinueStartsLevelTwo()
     {
+        Data.m_HeartNUm = 10;
         Click("btn_SwipeToBegin");
         Host.Wait(0.1f);
         Assert.Equal("1", Label("lbl_EnemyLife"));
         Slider slider = Host.Find("Slider_Progress").GetComponent<Slider>();
         List<float> progress = new List<float> { slider.value };
         List<int> scores = new List<int> { int.Parse(Label("lbl_Score")) };
-        for (int i = 0; i < 120 && Game.m_GameState == GameState.Gaming; i++)
+        for (int i = 0; i < 120 && Game.m_GameState != GameState.Sucess; i++)
         {
             PlayUnderBalls(0.5f);
             progress.Add(slider.value);
@@ -57,8 +58,7 @@ public class RoundTests : GameTest
     public void DeathGoesThroughTheRevivePopupAndTheResultBackToAClearedMenu()
     {
         Click("btn_SwipeToBegin");
-        PlayUnderBalls(5);
-        EngineHost.Release();
+        PlayTillACoin();
         Vector3 rest = Shake;
         Vector3 beforeDeath = rest;
         bool bounceShake = false;
@@ -125,6 +125,7 @@ public class RoundTests : GameTest
         for (int frame = 0; Game.m_GameState == GameState.Gaming; frame++)
         {
             List<GameObject> coins = Active("Coin");
+            List<int> picked = new List<int>();
             PlayUnderBalls(1 / 60f);
             foreach (GameObject label in labels.Keys.Where(o => o != null && o.transform.position.y > labels[o]))
             {
@@ -146,13 +147,7 @@ public class RoundTests : GameTest
                     // Picked up: counted for the round and the save at once, shown as a $N label.
                     landed.Remove(coin);
                     total += Value(coin);
-                    Assert.Equal(total, Game.m_GameCoin);
-                    Assert.Equal(total, Data.m_Coin);
-                    Assert.Equal(total.ToString(), Label("lbl_GameCoin"));
-                    Assert.Equal(total.ToString(), Label("lbl_TotalCoin"));
-                    GameObject label = EngineHost.SceneObjects().Last(o => o.name == "CoinAdd");
-                    Assert.Equal("$" + Value(coin), label.transform.GetChild(0).GetComponent<Text>().text);
-                    labels[label] = label.transform.position.y;
+                    picked.Add(Value(coin));
                 }
                 else if (coin.transform.position.y < -459 && !landed.ContainsKey(coin))
                 {
@@ -163,12 +158,52 @@ public class RoundTests : GameTest
                     blinked.Add(coin);
                 }
             }
+            if (picked.Count > 0)
+            {
+                Assert.Equal(total, Game.m_GameCoin);
+                Assert.Equal(total, Data.m_Coin);
+                Assert.Equal(total.ToString(), Label("lbl_GameCoin"));
+                Assert.Equal(total.ToString(), Label("lbl_TotalCoin"));
+                List<GameObject> added = EngineHost.SceneObjects().FindAll(o => o.name == "CoinAdd");
+                added = added.GetRange(added.Count - picked.Count, picked.Count);
+                Assert.Equal(picked.Select(v => "$" + v), added.Select(label => label.transform.GetChild(0).GetComponent<Text>().text));
+                added.ForEach(label => labels[label] = label.transform.position.y);
+            }
         }
         Assert.Equal(GameState.Sucess, Game.m_GameState);
         Assert.True(total > 0);
         Assert.Equal(labels.Count, rose.Count);
         Assert.NotEmpty(vanished);
         Assert.All(vanished, frames => Assert.Equal(180, frames));
+
+        // A coin caught while its blink hides it is seen again when a later drop reuses it.
+        Data.m_HeartNUm = 10;
+        GameObject hidden = null, caught = null;
+        for (int i = 0; i < 60 * 60 && (caught == null || !caught.GetComponent<Collider2D>().enabled); i++)
+        {
+            if (hidden == null || !hidden.activeSelf || !hidden.GetComponent<Collider2D>().enabled)
+            {
+                hidden = Active("Coin").Find(c => Sprite(c).color.a == 0 && c.GetComponent<Collider2D>().enabled);
+            }
+            if (Game.m_GameState == GameState.Sucess)
+            {
+                Click("btn_TapToContinue");
+                Host.Wait(0.1f);
+            }
+            if (caught != null || hidden == null || Game.m_GameState != GameState.Gaming)
+            {
+                PlayUnderBalls(1 / 60f);
+                continue;
+            }
+            EngineHost.Touch(new Vector2(hidden.transform.position.x + Screen.width / 2, 300));
+            EngineHost.RunFrame(Host.FrameTime);
+            if (!hidden.GetComponent<Collider2D>().enabled && Sprite(hidden).color.a == 0)
+            {
+                caught = hidden;
+            }
+        }
+        Assert.True(caught.activeSelf);
+        Assert.Equal(1, Sprite(caught).color.a);
     }
 
     [Fact]
