@@ -38,7 +38,6 @@ public class BulletControl : MonoBehaviour
     public float bulletAngler = 3;
 
     float bulletTimer = 0;
-    BulletItem removeBullet = null;
 
     public void OnUpdate()
     {
@@ -293,7 +292,6 @@ public class BulletControl : MonoBehaviour
         // Moves the pooled bullet far off screen so it cannot overlap anything while it is
         // inactive.
         bulletItem.transform.localPosition = new Vector3(10000, 0, 0);
-        removeBullet = null;
 
     }
 

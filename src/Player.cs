@@ -107,10 +107,6 @@ public class Player : MonoBehaviour
                 }
             }
             int index = UnityEngine.Random.Range(0, temp.Count);
-            if (index == temp.Count)
-            {
-                index = temp.Count - 1;
-            }
             playerSkin.Init(temp[index].Id);
         }
         else

@@ -83,10 +83,6 @@ public class TweenPosition : MonoBehaviour
                 isRevert = !isRevert;
                 timer = 0;
             }
-            else if(timer <= 0)
-            {
-                isRevert = false;
-            }
         }
         // With isRevert false the object moves from end toward begin; with it true, from begin
         // toward end.

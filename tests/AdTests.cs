@@ -142,13 +142,19 @@ public class AdTests : GameTest
         Assert.Equal(GameState.Relife, Game.m_GameState);
     }
 
-    [Fact]
-    public void DoubleRewardAddsTheRoundCoinsAgainOnceTheAdHasLoaded()
+    /// <summary> A round that picks up a coin, then dies and gives up, to the result screen. </summary>
+    private static void EarnAndGiveUp()
     {
         Click("btn_SwipeToBegin");
         PlayTillACoin();
         PlayToDeath();
         Click("btn_ReStart");
+    }
+
+    [Fact]
+    public void DoubleRewardAddsTheRoundCoinsAgainOnceTheAdHasLoaded()
+    {
+        EarnAndGiveUp();
         int coins = Data.m_Coin;
         Assert.True(Game.m_GameCoin > 0);
         Click("btn_DoubleReward");
@@ -156,10 +162,7 @@ public class AdTests : GameTest
 
         // The next result screen's ad is still loading when asked: it shows once loaded.
         Click("btn_TapToContinue");
-        Click("btn_SwipeToBegin");
-        PlayTillACoin();
-        PlayToDeath();
-        Click("btn_ReStart");
+        EarnAndGiveUp();
         coins = Data.m_Coin;
         Assert.True(Game.m_GameCoin > 0);
         Click("btn_DoubleReward");
