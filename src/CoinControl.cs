@@ -62,9 +62,9 @@ public class CoinControl : MonoBehaviour
     {
         List<int> listCoinNum = new List<int>();
         //随机基数
-        float radomNumBase =(50f + Singleton.Instance.m_GameDataMgr.m_ActionLevel * 3f) / Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount;
+        float randomNumBase =(50f + Singleton.Instance.m_GameDataMgr.m_ActionLevel * 3f) / Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount;
         //金币随机数值
-        int num = (int)(Random.Range(0.7f, 1.5f) * radomNumBase * ((Singleton.Instance.m_GameDataMgr.m_CoinLevel - 1) * 0.1f + 1));
+        int num = (int)(Random.Range(0.7f, 1.5f) * randomNumBase * ((Singleton.Instance.m_GameDataMgr.m_CoinLevel - 1) * 0.1f + 1));
         // Every defeated enemy always drops at least one coin.
         if (num < 1)
         {

@@ -45,13 +45,13 @@ public class CoinItem : MonoBehaviour {
     float SuctionSpeed = 5.0f;
 
     public Rigidbody2D m_RigidBody { get; set; }
-    public CircleCollider2D m_Collier2d { get; set; }
+    public CircleCollider2D m_Collider2d { get; set; }
 
     private void Awake()
     {
         spr_Coin = Gutil.FindChirdInParent("spr_Coin", transform).GetComponent<Image>();
         m_RigidBody = GetComponent<Rigidbody2D>();
-        m_Collier2d = GetComponent<CircleCollider2D>();
+        m_Collider2d = GetComponent<CircleCollider2D>();
         GameView gameView = (GameView)Singleton.Instance.m_UIMgr.GetView(ViewName.GamePlay);
         if (gameView != null)
         {
@@ -70,7 +70,7 @@ public class CoinItem : MonoBehaviour {
 
     public void Init(int coinNum)
     {
-        m_Collier2d.enabled = true;
+        m_Collider2d.enabled = true;
         spr_Coin.sprite = Gutil.GetUISpriteByPath("Sprite/Coin/" + dicCoinSpr[coinNum]);
         m_CoinNum = coinNum;
         stayTime = 3;
@@ -112,7 +112,7 @@ public class CoinItem : MonoBehaviour {
             // Stops physics and the collider so the coin is counted once and can fly to the
             // counter freely.
             m_RigidBody.isKinematic = true;
-            m_Collier2d.enabled = false;
+            m_Collider2d.enabled = false;
             GameObject coinAddObj = Gutil.InstanceGameObject("Game/Coin/CoinAdd", transform.parent.gameObject);
             coinAddObj.transform.localPosition = Singleton.Instance.m_GameMgr.m_Player.transform.localPosition;
             coinAddObj.AddComponent<CoinAdd>().Init(m_CoinNum);

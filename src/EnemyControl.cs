@@ -149,7 +149,7 @@ public class EnemyControl : MonoBehaviour
     /// 1-based.
     /// </summary>
     List<List<int>> GetGroupEnemy(int groupId){
-        List<List<int>>  m_ListEnemyGroup = new List<List<int>>();
+        List<List<int>>  listEnemyGroup = new List<List<int>>();
         Td_EnemyGroup.Param tdEnemyGroup = TableMgr.Instance.GetEnemyGroup(groupId);
         string[] arrayEnemyGroup = tdEnemyGroup.EnemyGroup.Split(',');
         for (int i = 0; i < arrayEnemyGroup.Length; i++)
@@ -163,9 +163,9 @@ public class EnemyControl : MonoBehaviour
                 ListSubEnemy.Add(enemyLevel);
                 Debug.Log("Level -- " + enemyLevel);
             }
-            m_ListEnemyGroup.Add(ListSubEnemy);
+            listEnemyGroup.Add(ListSubEnemy);
         }
-        return m_ListEnemyGroup;
+        return listEnemyGroup;
     }
 
     //刷新怪物系数
@@ -183,12 +183,12 @@ public class EnemyControl : MonoBehaviour
         // Ratio of units destroyed to units needed: below 0.3 gives 0.3, from 0.3 up to 0.6 gives
         // 0.6, and above 0.6 gives 1. A ratio of exactly 0.6 matches no branch and keeps the
         // previous value.
-        float temp = (float)DestoryEnemyCount/ m_ActionEnemyCount;
-        if(temp < 0.3f){
+        float ratio = (float)DestoryEnemyCount/ m_ActionEnemyCount;
+        if(ratio < 0.3f){
             coefficien = 0.3f;
-        }else if(temp >= 0.3f && temp < 0.6f){
+        }else if(ratio >= 0.3f && ratio < 0.6f){
             coefficien = 0.6f;
-        }else if(temp > 0.6f){
+        }else if(ratio > 0.6f){
             coefficien = 1;
         }
         // On-field life budget: with maxScore 25 and coefficien 0.6 it is 22.5; OnUpdate builds a
@@ -198,7 +198,7 @@ public class EnemyControl : MonoBehaviour
     /// <summary>
     /// 获取当前怪物总分数
     /// </summary>
-    public float GetCurEnmeyNum()
+    public float GetCurEnemyNum()
     {
         float score = 0;
         for (int i = 0; i < m_ListEnemy.Count; i++)
@@ -215,7 +215,7 @@ public class EnemyControl : MonoBehaviour
     /// <summary>
     /// 构建怪物
     /// </summary>
-    public void BuildEnmey()
+    public void BuildEnemy()
     {
         // Units, not ball count, are compared, so a wave is never started once the level's units
         // are all spawned.
@@ -264,10 +264,9 @@ public class EnemyControl : MonoBehaviour
     /// <summary>
     /// 获取下一关的大怪
     /// </summary>
-    public int GetEnmeySizeLevel()
+    public int GetEnemySizeLevel()
     {
-        int isBigEnmey = 0;
-        return isBigEnmey;
+        return 0;
     }
 
     /// <summary>
@@ -276,14 +275,13 @@ public class EnemyControl : MonoBehaviour
     /// <returns>The enemy life.</returns>
     int GetEnemyLife()
     {
-        float temp = 0f;
         // Life is a random value between minScore and maxScore, scaled by coefficien and floored
         // at 1.
-        temp = UnityEngine.Random.Range(minScore*coefficien, maxScore * coefficien);
-        if(temp < 1){
-            temp = 1;
+        float life = UnityEngine.Random.Range(minScore*coefficien, maxScore * coefficien);
+        if(life < 1){
+            life = 1;
         }
-        return (int)temp;
+        return (int)life;
     }
 
 
@@ -301,12 +299,12 @@ public class EnemyControl : MonoBehaviour
 
         }
         // Waves only spawn when the field is empty or the remaining life is under midScore.
-        if (m_ListEnemy.Count < 1||GetCurEnmeyNum() < midScore)
+        if (m_ListEnemy.Count < 1||GetCurEnemyNum() < midScore)
         {
             if (m_CreateEnemyCount < m_ActionEnemyCount&&!IsBuild)
             {
                 IsBuild = true;
-                BuildEnmey();
+                BuildEnemy();
 
             }
         }
@@ -317,27 +315,27 @@ public class EnemyControl : MonoBehaviour
     /// <returns>The enemy item.</returns>
     public EnemyItem GetEnemyItem()
     {
-        EnemyItem temp = null;
+        EnemyItem enemyItem = null;
         if (m_ListEnemyCatch.Count > 0)
         {
-            temp = m_ListEnemyCatch[0];
+            enemyItem = m_ListEnemyCatch[0];
             m_ListEnemyCatch.RemoveAt(0);
         }
         else
         {
-            GameObject EnemyItem = Gutil.InstanceGameObject("Game/Enemy/EnemyItem", gameObject);
-            temp = EnemyItem.AddComponent<EnemyItem>();
-            EnemyItem.name = enemyIndex.ToString();
+            GameObject enemyObj = Gutil.InstanceGameObject("Game/Enemy/EnemyItem", gameObject);
+            enemyItem = enemyObj.AddComponent<EnemyItem>();
+            enemyObj.name = enemyIndex.ToString();
             enemyIndex++;
         }
-        temp.gameObject.SetActive(true);
+        enemyItem.gameObject.SetActive(true);
         // Logs a warning if a reused item is already listed, so it never gets listed twice.
-        if(!m_ListEnemy.Contains(temp)){
-            m_ListEnemy.Add(temp);
+        if(!m_ListEnemy.Contains(enemyItem)){
+            m_ListEnemy.Add(enemyItem);
         }else{
-            Debug.LogWarning("Enemy Item - " + temp.name);
+            Debug.LogWarning("Enemy Item - " + enemyItem.name);
         }
-        return temp;
+        return enemyItem;
     }
 
     /// <summary>

@@ -53,24 +53,24 @@ public class EnemyItem : MonoBehaviour
                 }
                 if(Singleton.Instance.m_GameMgr.m_Wall.m_skin.SkinId!=1007)
                 {
-                    GameObject temp = EffectMgr.Instance.ShowEffectOut("blast02",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)],false);
-                    temp.transform.localScale = new Vector3(m_EnemyLevel * 0.5f + 1, 
+                    GameObject blast = EffectMgr.Instance.ShowEffectOut("blast02",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)],false);
+                    blast.transform.localScale = new Vector3(m_EnemyLevel * 0.5f + 1, 
                                                             m_EnemyLevel * 0.5f + 1,
                                                             m_EnemyLevel * 0.5f + 1) * 300;
                 }
                 else
                 {
-                    GameObject temp = EffectMgr.Instance.ShowEffectOut("blast",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)],false);
-                    temp.transform.localScale = new Vector3(m_EnemyLevel * 0.5f + 1, 
+                    GameObject blast = EffectMgr.Instance.ShowEffectOut("blast",gameObject,Vector3.zero,m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)],false);
+                    blast.transform.localScale = new Vector3(m_EnemyLevel * 0.5f + 1, 
                                                             m_EnemyLevel * 0.5f + 1,
                                                             m_EnemyLevel * 0.5f + 1) * 600;
                 }
 
                   if(Singleton.Instance.m_GameMgr.m_Wall.m_skin.SkinId == 1005){
-                    EnemyEffect directorPlayer = Gutil.InstanceGameObject("Effect/EnemyEffect", Singleton.Instance.m_GameMgr.m_Wall.gameObject).AddComponent<EnemyEffect>();
-                    directorPlayer.transform.position = transform.position;
-                    directorPlayer.Init(m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)]);
-                    directorPlayer.transform.localScale = new Vector3(m_EnemyLevel * 0.2f + 1, 
+                    EnemyEffect enemyEffect = Gutil.InstanceGameObject("Effect/EnemyEffect", Singleton.Instance.m_GameMgr.m_Wall.gameObject).AddComponent<EnemyEffect>();
+                    enemyEffect.transform.position = transform.position;
+                    enemyEffect.Init(m_EffectColor[UnityEngine.Random.Range(0,m_EffectColor.Length)]);
+                    enemyEffect.transform.localScale = new Vector3(m_EnemyLevel * 0.2f + 1, 
                                                             m_EnemyLevel * 0.2f + 1,
                                                             m_EnemyLevel * 0.2f + 1);
                 }
@@ -84,18 +84,17 @@ public class EnemyItem : MonoBehaviour
                 {
                     // Each child gets half of the parent's starting life, at least 1. Example: max
                     // 7 gives 3.
-                    int lfie = (int)m_MaxLife / 2;
-                    if (lfie < 1)
+                    int childLife = (int)m_MaxLife / 2;
+                    if (childLife < 1)
                     {
-                        lfie = 1;
+                        childLife = 1;
                     }
                     int level = m_EnemyLevel - 1;
-                    Singleton.Instance.m_GameMgr.m_EnemyControl.BuileSplitEnemy(level, lfie, this);
+                    Singleton.Instance.m_GameMgr.m_EnemyControl.BuileSplitEnemy(level, childLife, this);
                 }
                 else
                 {
-                    int temp1 = UnityEngine.Random.Range(0, 100);
-                    if(temp1<80){
+                    if(UnityEngine.Random.Range(0, 100)<80){
                         Singleton.Instance.m_GameMgr.m_CoinControl.BuildCoin(this);
                     }
                     // Only level-0 deaths count, which matches the 2^level units that spawning
@@ -110,24 +109,24 @@ public class EnemyItem : MonoBehaviour
 
     private Color GetColorValue(float hp)
     {
-        float pianyi = 0;
+        float hue = 0;
         if (hp < 2)
         {
-            pianyi = beginColor;
+            hue = beginColor;
         }
         else
         {
             // Hue rises linearly from beginColor toward endColor and reaches the cap at 90% of
             // maxScore; below 2 hp it stays at beginColor.
-            pianyi = ((hp / (Singleton.Instance.m_GameMgr.m_EnemyControl.maxScore * 0.9f)) * (endColor - beginColor)) + beginColor;
+            hue = ((hp / (Singleton.Instance.m_GameMgr.m_EnemyControl.maxScore * 0.9f)) * (endColor - beginColor)) + beginColor;
         }
-        if (pianyi > endColor)
+        if (hue > endColor)
         {
-            pianyi = endColor;
+            hue = endColor;
         }
         // Hue is scaled into the 0 to 1 range that HSVToRGB expects, and saturation is fixed at
         // about 0.7.
-        Color targetColor = Color.HSVToRGB(pianyi / 360, 180f / 255f, 255f / 255f);
+        Color targetColor = Color.HSVToRGB(hue / 360, 180f / 255f, 255f / 255f);
         return targetColor;
     }
     public float m_MaxLife { get; set; }
@@ -262,8 +261,7 @@ public class EnemyItem : MonoBehaviour
     }
     Vector3 GetAngle(GameObject target)
     {
-        Vector3 vector2 = transform.position - target.transform.position;
-        return vector2;
+        return transform.position - target.transform.position;
     }
 
 

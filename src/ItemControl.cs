@@ -19,20 +19,18 @@ public class ItemControl : MonoBehaviour {
     {
         m_ListItem = new List<Item>();
 
-        Dictionary<ItemType, float> item = new Dictionary<ItemType, float>();
-        item.Add(ItemType.Follow, 5);
-        item.Add(ItemType.Scattering, 5);
-        item.Add(ItemType.Ice, 1.5f);
-        item.Add(ItemType.Wingman, 10);
-        item.Add(ItemType.Suction, 5);
-        dicItemTime = item;
+        dicItemTime = new Dictionary<ItemType, float>();
+        dicItemTime.Add(ItemType.Follow, 5);
+        dicItemTime.Add(ItemType.Scattering, 5);
+        dicItemTime.Add(ItemType.Ice, 1.5f);
+        dicItemTime.Add(ItemType.Wingman, 10);
+        dicItemTime.Add(ItemType.Suction, 5);
     }
     bool IsCreateItem()
     {
         // The integer overload gives 0..99, so 15 of 100 values drop an item: a 15% chance per
         // BuildItem call.
-        float isCreat = Random.Range(0, 100);
-        if (isCreat < 15)
+        if (Random.Range(0, 100) < 15)
         {
             return true;
         }

@@ -81,7 +81,7 @@ public class MainView : ViewBase
 
     private UpgradeType upgradeType = UpgradeType.Power;
 
-    private bool m_IsScuess = false;
+    private bool m_IsSucess = false;
 
     private int AdIndex = -1;
     private long UpgradeTimer = -1;
@@ -91,7 +91,7 @@ public class MainView : ViewBase
     /// </summary>
     private bool IsFreeUpgrade = false;
     public MainView(bool isSucess = false) {
-        m_IsScuess = isSucess;
+        m_IsSucess = isSucess;
     }
 
     /// <summary>
@@ -210,8 +210,8 @@ public class MainView : ViewBase
 
         // This uses the saved skin id at startup. UpdateBgCallBack later reads the wall's current
         // skin instead.
-        var skdate = TableMgr.Instance.GetSkin(Singleton.Instance.m_GameDataMgr.m_SkinId);
-        spr_Mask.color = Gutil.StringToColor(skdate.MainBgColor);
+        var skin = TableMgr.Instance.GetSkin(Singleton.Instance.m_GameDataMgr.m_SkinId);
+        spr_Mask.color = Gutil.StringToColor(skin.MainBgColor);
         // UpdateBgCallBack overwrites the mask color just set from the saved skin with the wall's
         // skin color, so the wall's skin decides the final color.
         UpdateBgCallBack(0,null);
@@ -245,7 +245,7 @@ public class MainView : ViewBase
     /// </summary>
     private void InitUIState()
     {
-        if (m_IsScuess)
+        if (m_IsSucess)
         {
             btn_SwipeToBegin.gameObject.SetActive(false);
             m_Title.SetActive(false);
@@ -318,8 +318,8 @@ public class MainView : ViewBase
 
     private void UpdateBgCallBack(int id, object param)
     {
-        var skdate = Singleton.Instance.m_GameMgr.m_Wall.m_skin;
-        spr_Mask.color = Gutil.StringToColor(skdate.MainBgColor);
+        var skin = Singleton.Instance.m_GameMgr.m_Wall.m_skin;
+        spr_Mask.color = Gutil.StringToColor(skin.MainBgColor);
         if(Gutil.SkinChangeColor())
         {
             lbl_SwipeToBegin.color = Color.white;
@@ -564,11 +564,11 @@ public class MainView : ViewBase
                 }
                 break;
             case UpgradeType.Coin:
-                int cousCoin = GetLevelUpCoin(Singleton.Instance.m_GameDataMgr.m_CoinLevel);
-                if (Singleton.Instance.m_GameDataMgr.m_Coin >= cousCoin)
+                int coinCoin = GetLevelUpCoin(Singleton.Instance.m_GameDataMgr.m_CoinLevel);
+                if (Singleton.Instance.m_GameDataMgr.m_Coin >= coinCoin)
                 {
                     Singleton.Instance.m_GameDataMgr.m_CoinLevel++;
-                    Singleton.Instance.m_GameDataMgr.m_Coin -= cousCoin;
+                    Singleton.Instance.m_GameDataMgr.m_Coin -= coinCoin;
                 }
                 break;
             case UpgradeType.OffTime:

@@ -27,8 +27,8 @@ public class OffLineCoin : MonoBehaviour {
 	 void Awake()
     {
 		spr_Coin = Gutil.FindChirdInParent("spr_Coin", transform).GetComponent<Image>();
-		int m_Index = Random.Range(0,colorIndex.Length);
-		spr_Coin.sprite = Gutil.GetUISpriteByPath($"Sprite/Coin/{dicCoinSpr[colorIndex[m_Index]]}");
+		int index = Random.Range(0,colorIndex.Length);
+		spr_Coin.sprite = Gutil.GetUISpriteByPath($"Sprite/Coin/{dicCoinSpr[colorIndex[index]]}");
 
 		// Stagger per coin so the fifty spawned together do not all fade at once.
 		ContinueTime = Random.Range(0.1f, 1f);

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class OffLineUI : ViewBase
 {
-    private OffLineMono m_OffLineUI;
+    private OffLineMono m_OffLineMono;
     private Text lbl_EarnCoin;
     private Button btn_Collect;
 	private Button btn_DoubleCollect;
@@ -21,14 +21,14 @@ public class OffLineUI : ViewBase
     {
 	    // The MonoBehaviour is needed for InvokeRepeating, which a ViewBase cannot schedule
 	    // itself.
-	    m_OffLineUI = Gutil.InstanceGameObject ("UI/OffLine/OffLineUI", Singleton.Instance.m_UIMgr.GetCanvas().gameObject).AddComponent<OffLineMono>();
-		m_OffLineUI.Init (this);
+	    m_OffLineMono = Gutil.InstanceGameObject ("UI/OffLine/OffLineUI", Singleton.Instance.m_UIMgr.GetCanvas().gameObject).AddComponent<OffLineMono>();
+		m_OffLineMono.Init (this);
 
-	    lbl_EarnCoin = Gutil.FindChirdInParent("lbl_EarnCoin", m_OffLineUI.transform).GetComponent<Text>();
-	    btn_Collect = Gutil.FindChirdInParent("btn_Collect", m_OffLineUI.transform).GetComponent<Button>();
+	    lbl_EarnCoin = Gutil.FindChirdInParent("lbl_EarnCoin", m_OffLineMono.transform).GetComponent<Text>();
+	    btn_Collect = Gutil.FindChirdInParent("btn_Collect", m_OffLineMono.transform).GetComponent<Button>();
         btn_Collect.onClick.AddListener(OnClickCollect);
 
-		btn_DoubleCollect = Gutil.FindChirdInParent("btn_DoubleCollect", m_OffLineUI.transform).GetComponent<Button>();
+		btn_DoubleCollect = Gutil.FindChirdInParent("btn_DoubleCollect", m_OffLineMono.transform).GetComponent<Button>();
 		btn_DoubleCollect.onClick.AddListener(OnClickDoubleCollect);
 
         InitData();
@@ -67,16 +67,16 @@ public class OffLineUI : ViewBase
 
     public override void Exit()
     {
-        Object.Destroy(m_OffLineUI.gameObject);
+        Object.Destroy(m_OffLineMono.gameObject);
     }
 
 	void AdMoiveEndCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
-			if (AdsitData.adSite == "DoubleOffline")
+			if (data.adSite == "DoubleOffline")
 			{
 				// Doubling happens before OnClickCollect so the doubled amount is what gets added
 				// to m_Coin.
@@ -89,18 +89,18 @@ public class OffLineUI : ViewBase
 	void AdRequestCallBack(int id, object param)
     {
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
 			// Any DoubleOffline load, including the five-second polls, re-enables the button.
-			if (AdsitData.adSite == "DoubleOffline")
+			if (data.adSite == "DoubleOffline")
 			{
 				btn_DoubleCollect.interactable = true;
 			}
 
 			// Only the load answering this popup's own click, matched by its timestamp, shows the
 			// ad; this covers an ad that was not ready at click time.
-			if (AdsitData.adSite == "DoubleOffline" && AdsitData.adReqTime == offLineTimer) {
+			if (data.adSite == "DoubleOffline" && data.adReqTime == offLineTimer) {
 				Singleton.Instance.m_GSdk.DisplayAd ("DoubleOffline", offLineTimer);
 			}
 
@@ -111,10 +111,10 @@ public class OffLineUI : ViewBase
 	public void AdCloseCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
-			if (AdsitData.adSite == "DoubleOffline")
+			if (data.adSite == "DoubleOffline")
 			{
 				// Lets the player retry after closing the ad, whether or not it finished.
 				btn_DoubleCollect.interactable = true;

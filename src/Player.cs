@@ -163,12 +163,12 @@ public class Player : MonoBehaviour
             //Input
             if (Input.touchCount > 0)
             {
-                Vector2 localCanvasSize;
-                if (RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, Input.GetTouch(0).position, Singleton.Instance.m_GameMgr.m_GameCanvas.worldCamera, out localCanvasSize))
+                Vector2 localPoint;
+                if (RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, Input.GetTouch(0).position, Singleton.Instance.m_GameMgr.m_GameCanvas.worldCamera, out localPoint))
                 {
                     // Unscaled time keeps steering speed the same while the ice item slows the
                     // clock; only x follows the touch.
-                    transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(localCanvasSize.x, transform.localPosition.y, transform.localPosition.z), Time.unscaledDeltaTime * damping);
+                    transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(localPoint.x, transform.localPosition.y, transform.localPosition.z), Time.unscaledDeltaTime * damping);
                 }
             }
             //Wingman impact

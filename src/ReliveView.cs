@@ -75,10 +75,10 @@ public class ReliveView : ViewBase
 	void AdMoiveEndCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
-			if (AdsitData.adSite == "Revive")
+			if (data.adSite == "Revive")
 			{
 				// A completed ad revives; closing the popup hands control back to the game in the
 				// Relive state.
@@ -92,11 +92,11 @@ public class ReliveView : ViewBase
 	void AdRequestCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
 			// Shows the ad only for the load answering this popup's click.
-			if (AdsitData.adSite == "Revive" && AdsitData.adReqTime == ReviveTimer)
+			if (data.adSite == "Revive" && data.adReqTime == ReviveTimer)
 			{
 				Singleton.Instance.m_GSdk.DisplayAd ("Revive", ReviveTimer);
 				
@@ -107,8 +107,8 @@ public class ReliveView : ViewBase
 	public void AdCloseCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
 			
 		}

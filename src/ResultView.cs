@@ -153,10 +153,10 @@ public class ResultView : ViewBase {
 	void AdMoiveEndCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
-			if (AdsitData.adSite == "DoubleReward")
+			if (data.adSite == "DoubleReward")
 			{
 				// Adds the round's coins a second time, which doubles the reward.
 				Singleton.Instance.m_GameDataMgr.m_Coin += (int)Singleton.Instance.m_GameMgr.m_GameCoin;
@@ -169,21 +169,21 @@ public class ResultView : ViewBase {
 	void AdRequestCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
 			// Any DoubleReward load, including the preload, replays the attention animation.
-			if (AdsitData.adSite == "DoubleReward")
+			if (data.adSite == "DoubleReward")
 			{
 				RewardCoin.Play ("ResultLeftRight");
 			}
 
-			if (AdsitData.adSite == "DoubleReward" && AdsitData.adReqTime == doubleRewardTimer)
+			if (data.adSite == "DoubleReward" && data.adReqTime == doubleRewardTimer)
 			{
 				Singleton.Instance.m_GSdk.DisplayAd ("DoubleReward", doubleRewardTimer);
 			}
 
-			if(AdsitData.adSite == "PerLevel" && AdsitData.adReqTime == perLevelTimer)
+			if(data.adSite == "PerLevel" && data.adReqTime == perLevelTimer)
 			{
 				Singleton.Instance.m_GSdk.DisplayAd ("PerLevel", perLevelTimer);
 			}
@@ -195,10 +195,10 @@ public class ResultView : ViewBase {
 	public void AdCloseCallBack(int id, object param)
 	{
 		string json = (string)param;
-		AdsitData AdsitData = JsonUtility.FromJson<AdsitData> (json);
-		if (AdsitData != null)
+		AdsitData data = JsonUtility.FromJson<AdsitData> (json);
+		if (data != null)
 		{
-			if (AdsitData.adSite == "DoubleReward")
+			if (data.adSite == "DoubleReward")
 			{
 				
 			}

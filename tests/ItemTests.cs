@@ -212,10 +212,10 @@ public class ItemTests : GameTest
         CoinItem[] landed = Live<CoinItem>();
         Assert.NotEmpty(landed);
         Play(0.5f);
-        Assert.All(landed, c => Assert.True(c.m_Collier2d.enabled && c.gameObject.activeSelf));
+        Assert.All(landed, c => Assert.True(c.m_Collider2d.enabled && c.gameObject.activeSelf));
         Catch(ItemType.Suction);
         Play(1f);
-        Assert.All(landed, c => Assert.False(c.m_Collier2d.enabled && c.gameObject.activeSelf));
+        Assert.All(landed, c => Assert.False(c.m_Collider2d.enabled && c.gameObject.activeSelf));
         Assert.True(Game.m_GameCoin > 0);
     }
 
