@@ -28,8 +28,7 @@ public  class ColorHsv
         float h, s, v;
         // H, S and V each come back in 0..1; the colour's alpha is dropped.
         Color.RGBToHSV(color, out h, out s, out v);
-        ColorHsv c = new ColorHsv(h, s, v);
-        return c;
+        return new ColorHsv(h, s, v);
     }
 
     /// <summary>

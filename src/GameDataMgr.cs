@@ -385,7 +385,7 @@ public class GameDataMgr
         coinLevel = PlayerPrefs.GetInt("CoinLevel", 1);
         offLineLevel = PlayerPrefs.GetInt("OffLineLevel", 1);
         actionLevel = PlayerPrefs.GetInt("ActionLevel", 1);
-        skinId = PlayerPrefs.GetInt("SkinId", 1001);
+        skinId = PlayerPrefs.GetInt("SkinId", FirstSkinId);
         weaponId = PlayerPrefs.GetInt("WeaponId", 1);
         heartNum = PlayerPrefs.GetInt("HeartNUm", 0);
         highScore = PlayerPrefs.GetInt("HighScore", 0);

@@ -83,7 +83,7 @@ public class GameMgr : MonoBehaviour
         set;
     }
 
-    public EZCameraShake.CameraShaker m_EZCameraShaker
+    public CameraShaker m_EZCameraShaker
     {
         get;
         set;
@@ -260,7 +260,7 @@ public class GameMgr : MonoBehaviour
         beginCameraPos = m_Camera.transform.localPosition;
         endCameraPos = new Vector3(m_GameCanvas.transform.localPosition.x, m_GameCanvas.transform.localPosition.y + 200, -50);
 
-        m_EZCameraShaker = Gutil.FindChirdInParent("CameraShake", m_GameCamera.transform).AddComponent<EZCameraShake.CameraShaker>();
+        m_EZCameraShaker = Gutil.FindChirdInParent("CameraShake", m_GameCamera.transform).AddComponent<CameraShaker>();
         m_CameraShake = Gutil.FindChirdInParent("CameraShake", m_GameCamera.transform).AddComponent<CameraShake>();
         // Shake moves the camera by up to 15 units on x and y and never rotates it.
         m_EZCameraShaker.DefaultPosInfluence = new Vector3(15, 15, 0);

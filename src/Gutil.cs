@@ -12,8 +12,7 @@ public class Gutil : MonoBehaviour {
     public static GameObject InstanceGameObject(string path,GameObject parent)
     {
         // Resources.Load returns null for an unknown path, and Instantiate then throws.
-        GameObject obj = null;
-        obj = GameObject.Instantiate(Resources.Load(path) as GameObject, parent.transform);
+        GameObject obj = GameObject.Instantiate(Resources.Load(path) as GameObject, parent.transform);
         // Resets to the parent's origin at unit scale so prefab offsets do not carry over.
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale = Vector3.one;
@@ -60,23 +59,21 @@ public class Gutil : MonoBehaviour {
     }
     public static Sprite GetUISprite(string spriteName)
     {
-        Sprite sprite = null;
         // The name is relative to Resources/Sprite/UI; a missing sprite returns null after
         // logging.
-        sprite = Resources.Load("Sprite/UI/" + spriteName, typeof(Sprite)) as Sprite;
+        Sprite sprite = Resources.Load("Sprite/UI/" + spriteName, typeof(Sprite)) as Sprite;
         if (sprite == null)
         {
             Debug.Log("<color=#00FFB5>Sprite</color>" + spriteName + " Not Found!!");
         }
         return sprite;
     }
-    public static Sprite GetUISpriteByPath(string spriteName)
+    public static Sprite GetUISpriteByPath(string path)
     {
-        Sprite sprite = null;
-        sprite = Resources.Load(spriteName, typeof(Sprite)) as Sprite;
+        Sprite sprite = Resources.Load(path, typeof(Sprite)) as Sprite;
         if (sprite == null)
         {
-            Debug.Log("<color=#00FFB5>Sprite</color>" + spriteName + " Not Found!!");
+            Debug.Log("<color=#00FFB5>Sprite</color>" + path + " Not Found!!");
         }
         return sprite;
     }

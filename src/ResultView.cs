@@ -68,7 +68,7 @@ public class ResultView : ViewBase {
 
 		// Preloads the between-level ad only if over 30% of enemies were destroyed; if
 		// m_ActionEnemyCount is 0 the float division gives NaN or infinity.
-		if ((float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / (float)Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount > 0.3f) {
+		if ((float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount > 0.3f) {
 			Singleton.Instance.m_GSdk.AdAvailable ("PerLevel", 0L);
 		}
 
@@ -88,13 +88,13 @@ public class ResultView : ViewBase {
 		}
 
 		// Ratio times 100 with one decimal, e.g. 7 of 20 destroyed gives "35.0%".
-		lbl_Progress.text = (((float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / (float)Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount)*100).ToString("f1") + "% " + Singleton.Instance.m_GameLanguage.GetInfo(10010);
+		lbl_Progress.text = (((float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount)*100).ToString("f1") + "% " + Singleton.Instance.m_GameLanguage.GetInfo(10010);
 
 		lbl_Score.text = Gutil.ConvertNum(Singleton.Instance.m_GameMgr.m_GameScore);
 		lbl_BestScore.text = Singleton.Instance.m_GameLanguage.GetInfo(10008) +" "+Gutil.ConvertNum(Singleton.Instance.m_GameDataMgr.m_HighScore);
 		lbl_CurLevel.text = Singleton.Instance.m_GameDataMgr.m_ActionLevel.ToString();
 		lbl_NextLevel.text = (Singleton.Instance.m_GameDataMgr.m_ActionLevel + 1).ToString();
-		Slider_Progress.value = (float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / (float)Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount;
+		Slider_Progress.value = (float)Singleton.Instance.m_GameMgr.m_EnemyControl.DestoryEnemyCount / Singleton.Instance.m_GameMgr.m_EnemyControl.m_ActionEnemyCount;
 		lbl_Reward.text = Gutil.ConvertNum(Singleton.Instance.m_GameMgr.m_GameCoin);
 
 		if (Gutil.SkinChangeColor ()) {
@@ -131,7 +131,7 @@ public class ResultView : ViewBase {
 	{
 		Singleton.Instance.m_MusicMgr.PlayerSoundNormal ();
 		// The between-level ad is shown only after level 5.
-		if ((int)Singleton.Instance.m_GameDataMgr.m_ActionLevel > 5) {
+		if (Singleton.Instance.m_GameDataMgr.m_ActionLevel > 5) {
 			perLevelTimer = TimeUtil.GetNowTimeFrom1970 ();
 			if (Singleton.Instance.m_GSdk.AdAvailable ("PerLevel", perLevelTimer)) {
 				Singleton.Instance.m_GSdk.DisplayAd ("PerLevel", perLevelTimer);

@@ -29,7 +29,7 @@ public class TimeUtil:MonoBehaviour
     {
         DateTime start = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // dateTime is treated as local time; a UTC value comes out shifted by the zone offset.
-        return (long)((dateTime) - start).TotalMilliseconds;
+        return (long)(dateTime - start).TotalMilliseconds;
     }
 
     /// <summary>  
